@@ -1,0 +1,64 @@
+using System.ComponentModel;
+
+using DevExpress.Xpo;
+using DevExpress.Persistent.Base.General;
+using DevExpress.ExpressApp.DC;
+
+namespace RENTEVEL.Module.BusinessObjects
+{
+    /// <summary>
+    /// Base for tree-list rows. Subclasses supply Parent and Children, and TenHoatDong serves as
+    /// the node name shown in the tree.
+    /// </summary>
+    [NonPersistent]
+    public abstract class TreeListCategory : MasterBaseObject, ITreeNode
+    {
+        protected abstract ITreeNode Parent
+        {
+            get;
+        }
+
+        protected abstract IBindingList Children
+        {
+            get;
+        }
+
+        public TreeListCategory(Session session)
+            : base(session)
+        {
+        }
+
+        [XafDisplayName("Hoạt động")]
+        public string TenHoatDong
+        {
+            // An auto-property has no SetPropertyValue call, so changes raise no property-change
+            // notification.
+            get;
+            set;
+        }
+
+        IBindingList ITreeNode.Children
+        {
+            get
+            {
+                return Children;
+            }
+        }
+
+        string ITreeNode.Name
+        {
+            get
+            {
+                return TenHoatDong;
+            }
+        }
+
+        ITreeNode ITreeNode.Parent
+        {
+            get
+            {
+                return Parent;
+            }
+        }
+    }
+}
