@@ -1,0 +1,11 @@
+namespace DNQUtilities
+{
+    /// <summary>
+    /// Kind of a journal entry: income or expense.
+    /// </summary>
+    public enum PhanLoaiThuChi
+    {
+        Thu,
+        Chi
+    }
+}
