@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -27,7 +28,7 @@ namespace AlvaLin
             System.Threading.Thread.Sleep(1000);
 
             /* Sourcepath */
-            string sourcepath = @"https://files.example/releases/master/";
+            string sourcepath = ConfigurationManager.AppSettings["SourcePath"];
             string[] listFiles = new string[] { "MELNERAUtilities.dll", "HAN.Win.exe", "HAN.Module.dll", "HAN.Module.Win.dll", "Model.xafml" };
             foreach (string filename in listFiles)
             {
