@@ -8,6 +8,7 @@ using DevExpress.ExpressApp.Xpo;
 using DevExpress.Persistent.BaseImpl.PermissionPolicy;
 using DevExpress.Xpo;
 using RENTEVEL.Module;
+using RENTEVEL.Module.BusinessObjects.QuanLyNhaCungCap;
 using RENTEVEL.Module.BusinessObjects.QuanLyTaiChinh;
 using Xunit;
 
@@ -130,5 +131,52 @@ public class ApplicationTests
         Assert.Contains("Actions: Đăng ký", output.Substring(0, mainWindow));
         Assert.DoesNotContain("Đăng ký", output.Substring(mainWindow));
         Assert.Contains("Actions: Hoàn thành", output.Substring(mainWindow));
+    }
+
+    [Fact]
+    public void PurchaseInvoiceTotalsItsLinesForTwoGoods()
+    {
+        string output = Start("Administrator\n\n"
+            + "new DanhSachHangHoa\nset TenHangHoa Vang đỏ\nsave\nnew DanhSachHangHoa\nset TenHangHoa Vang trắng\nsave\n"
+            + "new HoaDonMuaHangItems\nset MaHangHoa Vang đỏ\nset SoLuong 2\nset DonGia 100\nsave\n"
+            + "new HoaDonMuaHangItems\nset MaHangHoa Vang trắng\nset SoLuong 3\nset DonGia 50\nsave\n"
+            + "new HoaDonMuaHang\nset MaHoaDon HD1\nadd HoaDonMuaHangItems Vang đỏ\nadd HoaDonMuaHangItems Vang trắng\nsave\n"
+            + "open HoaDonMuaHang\nselect 1\nexit\n");
+
+        Assert.DoesNotContain("Error", output);
+        Assert.Contains("SoTien = 350\n  GhiChu = \n  HoaDonMuaHangItems = [Vang đỏ, Vang trắng]", output);
+    }
+
+    [Fact]
+    public void ChangesLeftUnsavedInAViewAreDiscarded()
+    {
+        string output = Start("Administrator\n\nnew BaoCaoHoatDongKinhDoanh\n"
+            + "open KhachHang\nnew KhachHang\nset TenKhachHang An\nsave\n"
+            + "open KhachHang\nselect 1\nset TenKhachHang Binh\nlogoff\n");
+
+        Session session = ((XPObjectSpace)application.CreateObjectSpace()).Session;
+        Assert.Contains("Changes not saved were discarded.", output);
+        Assert.Contains("Saved.", output);
+        Assert.Empty(new XPCollection<BaoCaoHoatDongKinhDoanh>(session));
+        Assert.Equal(new[] { "An" }, new XPCollection<KhachHang>(session).Select(k => k.TenKhachHang));
+    }
+
+    [Fact]
+    public void JournalEntryTakesALeafActivityAndActionsRunOnlyWhenConfirmed()
+    {
+        string output = Start("Administrator\n\n"
+            + "new HoatDongKinhDoanh\nset TenHoatDong Bán hàng\nsave\n"
+            + "new HoatDongKinhDoanh\nset TenHoatDong Bán lẻ\nset CapCha Bán hàng\nsave\n"
+            + "new DanhSachTaiKhoan\nset SoTaiKhoan 0011\nsave\n"
+            + "new NhatKyThuChi\nset SoTien 500\nset HoatDongKinhDoanh Bán hàng\nset HoatDongKinhDoanh Bán lẻ\nset SoTaiKhoanChi 0011\nsave\n"
+            + "open DanhSachTaiKhoan\nselect 1\ndo Cập nhật số tồn\nn\nshow\ndo Cập nhật số tồn\ny\nexit\n");
+
+        Session session = ((XPObjectSpace)application.CreateObjectSpace()).Session;
+        Assert.Contains("Error: No HoatDongKinhDoanh 'Bán hàng'.", output);
+        Assert.Equal("Bán lẻ", new XPCollection<NhatKyThuChi>(session).Single().HoatDongKinhDoanh.TenHoatDong);
+        string[] answers = output.Split(new[] { "Are you sure? (y/n) " }, StringSplitOptions.None);
+        Assert.Equal(3, answers.Length);
+        Assert.Contains("TongChi = 0\n", answers[1]);
+        Assert.Contains("TongChi = 500\n", answers[2]);
     }
 }

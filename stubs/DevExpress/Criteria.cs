@@ -1,9 +1,10 @@
 // Stand-in for DevExpress criteria (DevExpress.Data.Filtering), written from the callers in this
-// project: the forms they use ([Prop], ?, true/false, is [not] null, =, ==, >=, <=, AND, OR),
-// parsed and evaluated against an object's property values.
+// project: the forms they use ([Prop], [Collection].Count(), ?, true/false, integers, is [not] null,
+// =, ==, >=, <=, AND, OR), parsed and evaluated against an object's property values.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -51,6 +52,22 @@ namespace DevExpress.Data.Filtering
         internal override object Evaluate(object obj)
         {
             return obj.GetType().GetProperty(PropertyName).GetValue(obj);
+        }
+    }
+
+    /// <summary>The number of objects in a collection property.</summary>
+    public class AggregateOperand : CriteriaOperator
+    {
+        readonly OperandProperty collection;
+
+        internal AggregateOperand(OperandProperty collection)
+        {
+            this.collection = collection;
+        }
+
+        internal override object Evaluate(object obj)
+        {
+            return ((ICollection)collection.Evaluate(obj)).Count;
         }
     }
 
@@ -181,7 +198,16 @@ namespace DevExpress.Data.Filtering
             string token = position < tokens.Count ? tokens[position++] : "";
             if (token.StartsWith("["))
             {
-                return new OperandProperty(token.Trim('[', ']'));
+                OperandProperty property = new OperandProperty(token.Trim('[', ']'));
+                if (!Accept("."))
+                {
+                    return property;
+                }
+                if (Accept("Count") && Accept("(") && Accept(")"))
+                {
+                    return new AggregateOperand(property);
+                }
+                throw new FormatException("Only Count() may follow a collection in criteria.");
             }
             if (token == "?")
             {
@@ -191,6 +217,10 @@ namespace DevExpress.Data.Filtering
             if (bool.TryParse(token, out bool value))
             {
                 return new OperandValue(value);
+            }
+            if (int.TryParse(token, NumberStyles.None, CultureInfo.InvariantCulture, out int number))
+            {
+                return new OperandValue(number);
             }
             throw new FormatException("Unexpected '" + token + "' in criteria.");
         }

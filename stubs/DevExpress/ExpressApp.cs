@@ -173,6 +173,22 @@ namespace DevExpress.ExpressApp.Xpo
                 saved.Add(next);
                 next.Save();
             }
+            foreach (XPBaseObject obj in saved)
+            {
+                obj.SavedValues = new Dictionary<string, object>();
+            }
+            Session.Changed.Clear();
+        }
+
+        public bool IsModified => Session.Changed.Count > 0;
+
+        /// <summary>Discards the changes since the last commit.</summary>
+        public void Rollback()
+        {
+            foreach (XPBaseObject obj in Session.Changed.ToList())
+            {
+                obj.Discard();
+            }
             Session.Changed.Clear();
         }
     }

@@ -91,7 +91,7 @@ namespace DevExpress.Persistent.Base
         }
     }
 
-    /// <summary>A lookup filter, kept as text.</summary>
+    /// <summary>A lookup filter: a reference may only be set to an object that fits it.</summary>
     public sealed class DataSourceCriteriaAttribute : Attribute
     {
         public DataSourceCriteriaAttribute(string dataSourceCriteria)

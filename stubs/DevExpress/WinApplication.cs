@@ -1,6 +1,7 @@
 // Stand-in for DevExpress XAF's WinApplication, on the console: it updates the database through the
 // modules' updaters, shows the logon window, then the main window's navigation and typed commands.
-// Views get the modules' controllers as XAF gives them; no Windows Forms UI is rebuilt.
+// Views get the modules' controllers as XAF gives them; a view left with changes not saved discards
+// them, as closing an XAF view whose save the user declines does. No Windows Forms UI is rebuilt.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,6 +9,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using DevExpress.Data.Filtering;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Model;
@@ -140,12 +142,14 @@ namespace DevExpress.ExpressApp.Win
                     Show(new DetailView(objectSpace, rows[int.Parse(argument) - 1]));
                     break;
                 case "new":
-                    Show(new DetailView(objectSpace, objectSpace.CreateObject(BusinessType(argument))));
+                    Type type = BusinessType(argument);
+                    Show(null);
+                    Show(new DetailView(objectSpace, objectSpace.CreateObject(type)));
                     break;
                 case "set":
                     PropertyInfo property = Members(CurrentObject.GetType(), false).FirstOrDefault(p => p.Name == words[0] && Editable(p))
                         ?? throw new InvalidOperationException("No editable member '" + words[0] + "'.");
-                    property.SetValue(CurrentObject, Parse(property.PropertyType, text));
+                    property.SetValue(CurrentObject, Parse(property.PropertyType, text, property.GetCustomAttribute<DataSourceCriteriaAttribute>()));
                     break;
                 case "add":
                     PropertyInfo collection = Members(CurrentObject.GetType(), false).FirstOrDefault(p => p.Name == words[0] && typeof(IList).IsAssignableFrom(p.PropertyType))
@@ -168,18 +172,28 @@ namespace DevExpress.ExpressApp.Win
             }
         }
 
-        /// <summary>Runs a simple action of the view's controllers, or an [Action] method of its object.</summary>
+        /// <summary>
+        /// Runs a simple action of the view's controllers, or an [Action] method of its object; one
+        /// with a confirmation message runs only when it is answered y.
+        /// </summary>
         void Do(string caption)
         {
             SimpleAction action = Actions().OfType<SimpleAction>().FirstOrDefault(a => a.Caption == caption);
             if (action != null)
             {
-                action.DoExecute();
+                if (Confirm(action.ConfirmationMessage))
+                {
+                    action.DoExecute();
+                }
             }
             else
             {
                 MethodInfo method = ActionMethods().FirstOrDefault(m => m.GetCustomAttribute<ActionAttribute>().Caption == caption)
                     ?? throw new InvalidOperationException("No action '" + caption + "'.");
+                if (!Confirm(method.GetCustomAttribute<ActionAttribute>().ConfirmationMessage))
+                {
+                    return;
+                }
                 method.Invoke(CurrentObject, null);
                 if (method.GetCustomAttribute<ActionAttribute>().AutoCommit)
                 {
@@ -189,9 +203,17 @@ namespace DevExpress.ExpressApp.Win
             }
         }
 
-        /// <summary>Closes the current view (its controllers deactivated), then opens the new one with fresh controllers.</summary>
+        /// <summary>
+        /// Closes the current view (its changes not saved discarded, its controllers deactivated),
+        /// then opens the new one with fresh controllers.
+        /// </summary>
         void Show(View newView)
         {
+            if (view != null && objectSpace.IsModified)
+            {
+                objectSpace.Rollback();
+                Console.WriteLine("Changes not saved were discarded.");
+            }
             foreach (ViewController controller in controllers)
             {
                 controller.Deactivate();
@@ -281,12 +303,17 @@ namespace DevExpress.ExpressApp.Win
                 && !property.GetCustomAttributes<ModelDefaultAttribute>().Any(m => m.PropertyName == "AllowEdit" && m.PropertyValue == "False");
         }
 
-        /// <summary>A reference by the referenced object's default property text; other values by their converter.</summary>
-        object Parse(Type type, string text)
+        /// <summary>
+        /// A reference by the referenced object's default property text, among the objects that fit
+        /// the lookup's criteria; other values by their converter.
+        /// </summary>
+        object Parse(Type type, string text, DataSourceCriteriaAttribute lookup = null)
         {
             if (typeof(XPBaseObject).IsAssignableFrom(type))
             {
-                return text == "" ? null : session.Objects.FirstOrDefault(o => type.IsInstanceOfType(o) && o.ToString() == text)
+                CriteriaOperator criteria = lookup == null ? null : CriteriaOperator.Parse(lookup.DataSourceCriteria);
+                return text == "" ? null : session.Objects.FirstOrDefault(o => type.IsInstanceOfType(o) && o.ToString() == text
+                    && (criteria == null || criteria.Fit(o)))
                     ?? throw new InvalidOperationException("No " + type.Name + " '" + text + "'.");
             }
             return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
@@ -304,6 +331,11 @@ namespace DevExpress.ExpressApp.Win
         static string DisplayName(Type type)
         {
             return type.GetCustomAttribute<XafDisplayNameAttribute>()?.DisplayName ?? type.Name;
+        }
+
+        static bool Confirm(string message)
+        {
+            return message == null || Ask(message + " (y/n) ") == "y";
         }
 
         static string Ask(string prompt)

@@ -42,6 +42,9 @@ namespace DevExpress.Xpo
 
         public Session Session { get; }
 
+        /// <summary>The values at the last commit of the properties changed since, by name; null while the object is new.</summary>
+        internal Dictionary<string, object> SavedValues { get; set; }
+
         protected bool IsSaving { get; private set; }
 
         public virtual void AfterConstruction()
@@ -73,6 +76,10 @@ namespace DevExpress.Xpo
                 return false;
             }
             object oldValue = propertyValueHolder;
+            if (SavedValues != null && !SavedValues.ContainsKey(propertyName))
+            {
+                SavedValues[propertyName] = oldValue;
+            }
             propertyValueHolder = newValue;
             Session.MarkChanged(this);
             string association = AssociationAttribute.Of(GetType().GetProperty(propertyName));
@@ -103,11 +110,35 @@ namespace DevExpress.Xpo
             return (XPCollection<T>)collection;
         }
 
-        /// <summary>The object's default property text, as the views show it.</summary>
+        /// <summary>A new object leaves the session and its associations; a saved one gets its saved values back.</summary>
+        internal void Discard()
+        {
+            if (SavedValues == null)
+            {
+                Session.Objects.Remove(this);
+                foreach (PropertyInfo reference in GetType().GetProperties().Where(p =>
+                    AssociationAttribute.Of(p) != null && !typeof(IList).IsAssignableFrom(p.PropertyType)))
+                {
+                    (reference.GetValue(this) as XPBaseObject)?.CollectionOf(AssociationAttribute.Of(reference))?.Remove(this);
+                }
+                return;
+            }
+            foreach (KeyValuePair<string, object> saved in SavedValues.ToList())
+            {
+                GetType().GetProperty(saved.Key).SetValue(this, saved.Value);
+            }
+            SavedValues.Clear();
+        }
+
+        /// <summary>
+        /// The object's default property text, as the views show it; with no default property, its
+        /// first string property's.
+        /// </summary>
         public override string ToString()
         {
             string name = GetType().GetCustomAttribute<DefaultPropertyAttribute>()?.Name
-                ?? GetType().GetCustomAttribute<ExpressApp.DC.XafDefaultPropertyAttribute>()?.Name;
+                ?? GetType().GetCustomAttribute<ExpressApp.DC.XafDefaultPropertyAttribute>()?.Name
+                ?? GetType().GetProperties().FirstOrDefault(p => p.PropertyType == typeof(string))?.Name;
             return name == null ? base.ToString() : Convert.ToString(GetType().GetProperty(name).GetValue(this), CultureInfo.InvariantCulture);
         }
 
