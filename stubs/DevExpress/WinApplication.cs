@@ -190,12 +190,13 @@ namespace DevExpress.ExpressApp.Win
             {
                 MethodInfo method = ActionMethods().FirstOrDefault(m => m.GetCustomAttribute<ActionAttribute>().Caption == caption)
                     ?? throw new InvalidOperationException("No action '" + caption + "'.");
-                if (!Confirm(method.GetCustomAttribute<ActionAttribute>().ConfirmationMessage))
+                ActionAttribute attribute = method.GetCustomAttribute<ActionAttribute>();
+                if (!Confirm(attribute.ConfirmationMessage))
                 {
                     return;
                 }
                 method.Invoke(CurrentObject, null);
-                if (method.GetCustomAttribute<ActionAttribute>().AutoCommit)
+                if (attribute.AutoCommit)
                 {
                     objectSpace.CommitChanges();
                 }
