@@ -168,15 +168,17 @@ public class ApplicationTests
             + "new HoatDongKinhDoanh\nset TenHoatDong Bán hàng\nsave\n"
             + "new HoatDongKinhDoanh\nset TenHoatDong Bán lẻ\nset CapCha Bán hàng\nsave\n"
             + "new DanhSachTaiKhoan\nset SoTaiKhoan 0011\nsave\n"
-            + "new NhatKyThuChi\nset SoTien 500\nset HoatDongKinhDoanh Bán hàng\nset HoatDongKinhDoanh Bán lẻ\nset SoTaiKhoanChi 0011\nsave\n"
-            + "open DanhSachTaiKhoan\nselect 1\ndo Cập nhật số tồn\nn\nshow\ndo Cập nhật số tồn\ny\nexit\n");
+            + "new NhatKyThuChi\nset ThoiGianThucHien 2024-03-31 14:00\nset SoTien 500\nset HoatDongKinhDoanh Bán hàng\nset HoatDongKinhDoanh Bán lẻ\nset SoTaiKhoanChi 0011\nsave\n"
+            + "open DanhSachTaiKhoan\nnew BaoCaoHoatDongKinhDoanh\nset TuNgay 2024-03-01\nset DenNgay 2024-03-31\nsave\n"
+            + "do Đồng bộ dữ liệu\nn\nshow\ndo Đồng bộ dữ liệu\ny\nexit\n");
 
         Session session = ((XPObjectSpace)application.CreateObjectSpace()).Session;
         Assert.Contains("Error: No HoatDongKinhDoanh 'Bán hàng'.", output);
         Assert.Equal("Bán lẻ", new XPCollection<NhatKyThuChi>(session).Single().HoatDongKinhDoanh.TenHoatDong);
         string[] answers = output.Split(new[] { "Are you sure? (y/n) " }, StringSplitOptions.None);
+        Assert.Contains("TongChi = 500; Ton = -500", answers[0]);
         Assert.Equal(3, answers.Length);
-        Assert.Contains("TongChi = 0\n", answers[1]);
-        Assert.Contains("TongChi = 500\n", answers[2]);
+        Assert.Contains("HoatDongKinhDoanhTreeList = []\n  NhatKyThuChi = [20240331140000]", answers[1]);
+        Assert.Contains("HoatDongKinhDoanhTreeList = [Bán hàng, Bán lẻ]", answers[2]);
     }
 }

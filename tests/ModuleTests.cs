@@ -147,16 +147,20 @@ public class ModuleTests
     }
 
     [Fact]
-    public void SavingAnEntryRefreshesItsIncomeAccount()
+    public void SavingAnEntryRefreshesItsIncomeAndExpenseAccounts()
     {
         DanhSachTaiKhoan income = os.CreateObject<DanhSachTaiKhoan>();
+        DanhSachTaiKhoan expense = os.CreateObject<DanhSachTaiKhoan>();
+        expense.SoTaiKhoan = "0022";
         os.CommitChanges();
         NhatKyThuChi entry = Entry(DateTime.Today, 300);
         entry.SoTaiKhoan = income;
+        entry.SoTaiKhoanChi = expense;
         os.CommitChanges();
 
         Assert.Equal(300m, income.TongThu);
         Assert.Equal(300m, income.Ton);
+        Assert.Equal(300m, expense.TongChi);
     }
 
     [Fact]
@@ -175,13 +179,16 @@ public class ModuleTests
         expense.SoTaiKhoan = account;
         NhatKyThuChi income = Entry(DateTime.Today, 20);
         income.SoTaiKhoan = account;
+        os.CommitChanges();
 
         expense.ActionMethod();
         income.ActionMethod();
+        os.CommitChanges();
 
         Assert.Null(expense.SoTaiKhoan);
         Assert.Same(account, income.SoTaiKhoan);
         Assert.Equal(new[] { income }, account.NhatKyThu);
+        Assert.Equal(20m, account.TongThu);
     }
 
     [Fact]
@@ -199,6 +206,10 @@ public class ModuleTests
         retail.CapCha = costs;
         Assert.Empty(sales.CapCon);
         Assert.Equal(new[] { retail }, costs.CapCon);
+
+        os.CommitChanges();
+        retail.TenHoatDong = "Bán lẻ tại quán";
+        Assert.True(os.IsModified);
     }
 
     [Fact]
@@ -215,7 +226,7 @@ public class ModuleTests
     public void ReportJournalHoldsEntriesWithAnActivityInsideItsRangeInDateOrder()
     {
         HoatDongKinhDoanh activity = Activity("Bán hàng");
-        NhatKyThuChi last = Entry(new DateTime(2024, 3, 31), 1, activity);
+        NhatKyThuChi last = Entry(new DateTime(2024, 3, 31, 14, 0, 0), 1, activity);
         NhatKyThuChi first = Entry(new DateTime(2024, 3, 1), 2, activity);
         Entry(new DateTime(2024, 3, 10), 3);
         Entry(new DateTime(2024, 4, 1), 4, activity);

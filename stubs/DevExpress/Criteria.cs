@@ -1,6 +1,6 @@
 // Stand-in for DevExpress criteria (DevExpress.Data.Filtering), written from the callers in this
 // project: the forms they use ([Prop], [Collection].Count(), ?, true/false, integers, is [not] null,
-// =, ==, >=, <=, AND, OR), parsed and evaluated against an object's property values.
+// =, ==, >=, <=, <, AND, OR), parsed and evaluated against an object's property values.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,6 +105,8 @@ namespace DevExpress.Data.Filtering
                     return l != null && r != null && Comparer.Default.Compare(l, r) >= 0;
                 case "<=":
                     return l != null && r != null && Comparer.Default.Compare(l, r) <= 0;
+                case "<":
+                    return l != null && r != null && Comparer.Default.Compare(l, r) < 0;
                 default:
                     return Equals(l, r);
             }
@@ -183,7 +185,7 @@ namespace DevExpress.Data.Filtering
                 }
                 return new NullOperator(left, not);
             }
-            foreach (string op in new[] { "=", "==", ">=", "<=" })
+            foreach (string op in new[] { "=", "==", ">=", "<=", "<" })
             {
                 if (Accept(op))
                 {

@@ -28,13 +28,12 @@ namespace RENTEVEL.Module.BusinessObjects
         {
         }
 
+        string tenHoatDong;
         [XafDisplayName("Hoạt động")]
         public string TenHoatDong
         {
-            // An auto-property has no SetPropertyValue call, so changes raise no property-change
-            // notification.
-            get;
-            set;
+            get { return tenHoatDong; }
+            set { SetPropertyValue("TenHoatDong", ref tenHoatDong, value); }
         }
 
         IBindingList ITreeNode.Children

@@ -8,8 +8,7 @@ using DevExpress.ExpressApp.Actions;
 namespace RENTEVEL.Module.Controllers
 {
     /// <summary>
-    /// The Reloaded subscription has no matching unsubscribe in OnDeactivated, so each activation
-    /// adds another handler to the same object space.
+    /// Subscribes to Reloaded on activation and unsubscribes in OnDeactivated.
     /// </summary>
     public class QuanLyRuouGuiViewController : ViewController
     {
@@ -42,6 +41,7 @@ namespace RENTEVEL.Module.Controllers
         protected override void OnDeactivated()
         {
             // Unsubscribe from previously subscribed events and release other references and resources.
+            ObjectSpace.Reloaded -= ObjectSpace_Reloaded;
             base.OnDeactivated();
         }
 

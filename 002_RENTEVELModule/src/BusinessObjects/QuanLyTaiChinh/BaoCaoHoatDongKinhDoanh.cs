@@ -290,10 +290,9 @@ namespace RENTEVEL.Module.BusinessObjects.QuanLyTaiChinh
         {
             get
             {
-                // Both bounds are inclusive and compare full date-time values. If DenNgay has a
-                // midnight time, entries later that same day are left out.
-                CriteriaOperator critce = CriteriaOperator.Parse("[HoatDongKinhDoanh] is not null AND [ThoiGianThucHien] >= ? AND [ThoiGianThucHien] <= ?",
-            new OperandValue(TuNgay), new OperandValue(DenNgay));
+                // Both days are included: entries at any time of DenNgay's day are kept.
+                CriteriaOperator critce = CriteriaOperator.Parse("[HoatDongKinhDoanh] is not null AND [ThoiGianThucHien] >= ? AND [ThoiGianThucHien] < ?",
+            new OperandValue(TuNgay), new OperandValue(DenNgay.Date.AddDays(1)));
                 XPCollection<NhatKyThuChi> items = new XPCollection<NhatKyThuChi>(Session, critce);
 
                 items.Sorting.Add(new SortProperty("ThoiGianThucHien", SortingDirection.Ascending));

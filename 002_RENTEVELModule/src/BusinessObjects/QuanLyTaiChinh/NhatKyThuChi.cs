@@ -43,8 +43,8 @@ namespace RENTEVEL.Module.BusinessObjects.QuanLyTaiChinh
         bool hoanThanh;
 
         /// <summary>
-        /// For an expense entry this removes the income account link; income entries are left as
-        /// they are. AutoCommit saves the change.
+        /// For an expense entry this removes the income account link and refreshes that account's
+        /// totals; income entries are left as they are. AutoCommit saves the change.
         /// </summary>
         [Action(Caption = "Hoàn thành", ConfirmationMessage = "Are you sure?", ImageName = "Action_Grant", AutoCommit = true)]
         public void ActionMethod()
@@ -53,7 +53,9 @@ namespace RENTEVEL.Module.BusinessObjects.QuanLyTaiChinh
             {
                 if (this.SoTaiKhoan != null)
                 {
+                    DanhSachTaiKhoan taiKhoanThu = this.SoTaiKhoan;
                     this.SoTaiKhoan = null;
+                    taiKhoanThu.ActionCapNhatSoTonMethod();
                 }
             }
         }
@@ -61,15 +63,19 @@ namespace RENTEVEL.Module.BusinessObjects.QuanLyTaiChinh
         public NhatKyThuChi(Session session) : base(session) { }
         public override void AfterConstruction() { base.AfterConstruction(); }
         /// <summary>
-        /// Refreshes the income account's totals before the entry is saved. It reads the account's
-        /// collections, so it reflects associations loaded in the session, not necessarily this
-        /// entry's new amount. The expense account is not refreshed here.
+        /// Refreshes the income and expense accounts' totals before the entry is saved. It reads
+        /// the accounts' collections, so it reflects associations loaded in the session, not
+        /// necessarily this entry's new amount.
         /// </summary>
         protected override void OnSaving()
         {
             if (this.SoTaiKhoan != null)
             {
                 this.SoTaiKhoan.ActionCapNhatSoTonMethod();
+            }
+            if (this.SoTaiKhoanChi != null)
+            {
+                this.SoTaiKhoanChi.ActionCapNhatSoTonMethod();
             }
             base.OnSaving();
         }
