@@ -104,6 +104,7 @@ public class LauncherTests : IDisposable
         string output = RunLauncher();
 
         Assert.Contains("Phat sinh loi!", output);
+        Assert.Equal("older copy", File.ReadAllText(Path.Combine(app, "MELNERAUtilities.dll")));
         foreach (string file in Files.Skip(1))
         {
             Assert.Equal(File.ReadAllBytes(Path.Combine(release, file)), File.ReadAllBytes(Path.Combine(app, file)));

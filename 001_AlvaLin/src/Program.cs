@@ -35,12 +35,6 @@ namespace AlvaLin
                 string destinationpath = Environment.CurrentDirectory;
                 string destinationfile = destinationpath + String.Format(@"\{0}", filename);
 
-                /* Remove file */
-                if (File.Exists(destinationfile))
-                {
-                    File.Delete(destinationfile);
-                }
-
                 /* Download new file */
                 string url = sourcepath + filename;
 
@@ -49,12 +43,21 @@ namespace AlvaLin
                     
                     Console.WriteLine("Bat dau tai file " + filename);
                     Uri uri = new Uri(url);
-                    WebClient client = new WebClient();
-                    ServicePointManager.Expect100Continue = true;
-                    ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
+                    using (WebClient client = new WebClient())
+                    {
+                        ServicePointManager.Expect100Continue = true;
+                        ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
 
-                    client.Headers.Add("User-Agent", "Mozilla/5.0 (Windows NT 6.1; Win64; x64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/46.0.2490.33 Safari/537.36");
-                    client.DownloadFile(uri, destinationpath + String.Format(@"\{0}", filename));
+                        client.Headers.Add("User-Agent", "Mozilla/5.0 (Windows NT 6.1; Win64; x64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/46.0.2490.33 Safari/537.36");
+                        client.DownloadFile(uri, destinationfile + ".new");
+                    }
+
+                    /* Remove file, once the new one has come */
+                    if (File.Exists(destinationfile))
+                    {
+                        File.Delete(destinationfile);
+                    }
+                    File.Move(destinationfile + ".new", destinationfile);
                     Console.WriteLine("Hoan thanh tai file: " + filename);
                     Console.WriteLine("-------------------------------");
                     
