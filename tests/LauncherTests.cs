@@ -34,7 +34,7 @@ public class LauncherTests : IDisposable
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        File.WriteAllText(Path.Combine(app, "AlvaLin.exe.config"), File.ReadAllText(Path.Combine(Root, "001_AlvaLin/App.config"))
+        File.WriteAllText(Path.Combine(app, "AlvaLin.exe.config"), File.ReadAllText(Path.Combine(Root, "AlvaLin/App.config"))
             .Replace("https://files.example/releases/master/", $"http://127.0.0.1:{port}/"));
         server = Process.Start(new ProcessStartInfo("bash", $"{Root}/stubs/release/serve.sh {port} {release} {Build}") { UseShellExecute = false, RedirectStandardError = true });
         for (int tries = 0; ; tries++)
