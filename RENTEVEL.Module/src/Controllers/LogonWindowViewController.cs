@@ -11,7 +11,7 @@ namespace RENTEVEL.Module.Controllers
     public class LogonWindowViewController : ViewController
     {
         private System.ComponentModel.IContainer components;
-        private SimpleAction simpleAction1;
+        private SimpleAction signUpAction;
 
         public LogonWindowViewController()
         {
@@ -31,7 +31,7 @@ namespace RENTEVEL.Module.Controllers
             base.OnDeactivated();
         }
 
-        private void simpleAction1_Execute(object sender, SimpleActionExecuteEventArgs e)
+        private void signUpAction_Execute(object sender, SimpleActionExecuteEventArgs e)
         {
             // Process.Start with a URL relies on the shell opening it, which works on .NET
             // Framework.
@@ -53,15 +53,15 @@ namespace RENTEVEL.Module.Controllers
         /// </summary>
         private void InitializeComponent()
         {
-            simpleAction1 = new SimpleAction();
-            simpleAction1.Caption = "Đăng ký";
-            simpleAction1.Category = "PopupActions";
-            simpleAction1.ConfirmationMessage = null;
-            simpleAction1.Id = "fce35ced-c94d-4d98-9051-7d864576062e";
-            simpleAction1.TargetObjectType = typeof(AuthenticationStandardLogonParameters);
-            simpleAction1.ToolTip = null;
-            simpleAction1.Execute += new SimpleActionExecuteEventHandler(simpleAction1_Execute);
-            Actions.Add(simpleAction1);
+            signUpAction = new SimpleAction();
+            signUpAction.Caption = "Đăng ký";
+            signUpAction.Category = "PopupActions";
+            signUpAction.ConfirmationMessage = null;
+            signUpAction.Id = "fce35ced-c94d-4d98-9051-7d864576062e";
+            signUpAction.TargetObjectType = typeof(AuthenticationStandardLogonParameters);
+            signUpAction.ToolTip = null;
+            signUpAction.Execute += new SimpleActionExecuteEventHandler(signUpAction_Execute);
+            Actions.Add(signUpAction);
             TargetObjectType = typeof(AuthenticationStandardLogonParameters);
         }
     }

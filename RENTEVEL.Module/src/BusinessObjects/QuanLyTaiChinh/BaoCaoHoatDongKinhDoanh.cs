@@ -291,9 +291,9 @@ namespace RENTEVEL.Module.BusinessObjects.QuanLyTaiChinh
             get
             {
                 // Both days are included: entries at any time of DenNgay's day are kept.
-                CriteriaOperator critce = CriteriaOperator.Parse("[HoatDongKinhDoanh] is not null AND [ThoiGianThucHien] >= ? AND [ThoiGianThucHien] < ?",
+                CriteriaOperator criteria = CriteriaOperator.Parse("[HoatDongKinhDoanh] is not null AND [ThoiGianThucHien] >= ? AND [ThoiGianThucHien] < ?",
             new OperandValue(TuNgay), new OperandValue(DenNgay.Date.AddDays(1)));
-                XPCollection<NhatKyThuChi> items = new XPCollection<NhatKyThuChi>(Session, critce);
+                XPCollection<NhatKyThuChi> items = new XPCollection<NhatKyThuChi>(Session, criteria);
 
                 items.Sorting.Add(new SortProperty("ThoiGianThucHien", SortingDirection.Ascending));
                 return items;
