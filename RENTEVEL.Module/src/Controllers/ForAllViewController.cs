@@ -34,7 +34,7 @@ namespace RENTEVEL.Module.Controllers
                 && View.ObjectTypeInfo.Type == typeof(NhatKyThuChi)
                 && ((ISecurityUserWithRoles)SecuritySystem.CurrentUser).IsUserInRole("Kế toán nhập liệu"))
             {
-                (((ListView)View).CollectionSource).Criteria["Filter1"] 
+                ((ListView)View).CollectionSource.Criteria["Filter1"] 
                         = CriteriaOperator.Parse("[HoanThanh] is null OR [HoanThanh] == false");
             }
             base.OnActivated();
