@@ -87,7 +87,7 @@ namespace RENTEVEL.Module.BusinessObjects.QuanLyNhaCungCap {
         public decimal ConNo {
             get {
                 // Recomputed on every read, so a value assigned through the setter is overwritten
-                // on the next get. Example: opening 1,000 + charged 500 - paid 300 = 700. A
+                // on the next get. Example: opening 1,000 + charged 500 - paid 300 = 1,200. A
                 // negative result means more was paid than owed.
                 conNo = SoNoDau + TongNo - TongTra;
                 return conNo;

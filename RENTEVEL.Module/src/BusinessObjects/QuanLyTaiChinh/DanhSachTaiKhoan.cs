@@ -13,7 +13,8 @@ namespace RENTEVEL.Module.BusinessObjects.QuanLyTaiChinh
 {
     /// <summary>
     /// Bank account whose balance is the opening amount plus summed income entries minus summed
-    /// expense entries; the two totals are stored and refreshed only by the update action.
+    /// expense entries; the two totals are stored and refreshed by the update action, which saving
+    /// a journal entry also runs.
     /// </summary>
     [DefaultClassOptions]
     [NavigationItem(true, GroupName = "Quản lý Tài chính")]
